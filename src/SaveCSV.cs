@@ -40,7 +40,7 @@ namespace UserAssist
             {
                 // Every value is wrapped in double quotes and separated by commas, so a header
                 // ["A","B"] becomes "A","B".
-                sb.AppendFormat("{0}\"{1}\"", ch, s);
+                sb.AppendFormat("{0}\"{1}\"", ch, s.Replace("\"", "\"\""));
                 ch = ",";
             }
             // An empty array still ends the line, which leaves a blank row.

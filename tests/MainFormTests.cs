@@ -102,6 +102,9 @@ public class MainFormTests : IDisposable
         var csv = form.Save(new SaveCSV());
         Assert.StartsWith("\"Key\",\"Index\",\"Name\",\"Encoded name\",\"Session\",\"Count\",\"Last\",\"Last UTC\"", csv);
         Assert.Contains("\"Old<&>\",\"Byq<&>\",\"3\",\"\",\"\",\"\"", csv);
+        var quoted = new SaveCSV();
+        quoted.AddRow(new[] { "a\"b", "c" });
+        Assert.Equal("\"a\"\"b\",\"c\"" + Environment.NewLine, quoted.Content());
     }
 
     [Fact]
