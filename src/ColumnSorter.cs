@@ -1,13 +1,5 @@
-#region
-
-using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.Security;
 using System.Windows.Forms;
-using Microsoft.Win32;
-
-#endregion
 
 namespace UserAssist
 {
