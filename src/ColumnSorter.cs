@@ -23,11 +23,11 @@ namespace UserAssist
         /// </summary>
         public int Compare(object x, object y)
         {
-            var listee = (ListViewItem) x;
+            var listx = (ListViewItem) x;
             var listy = (ListViewItem) y;
             // Every item's Tag must hold a UserAssistEntry, or the cast throws even when a text
             // column is being sorted.
-            var ra = (UserAssistEntry) listee.Tag;
+            var ra = (UserAssistEntry) listx.Tag;
             var rb = (UserAssistEntry) listy.Tag;
             var i = 0;
             switch (CurrentColumn)
@@ -38,7 +38,7 @@ namespace UserAssist
                 case 2:
                 case 3:
                     // String comparison
-                    i = string.Compare(listee.SubItems[CurrentColumn].Text, listy.SubItems[CurrentColumn].Text);
+                    i = string.Compare(listx.SubItems[CurrentColumn].Text, listy.SubItems[CurrentColumn].Text);
                     break;
                 case 5:
                     // A record with no count sorts before any record with a count, and two records
@@ -78,7 +78,7 @@ namespace UserAssist
                 // non-numeric cell makes the sort throw.
                 default:
                     // Integer comparison
-                    var a = int.Parse(listee.SubItems[CurrentColumn].Text);
+                    var a = int.Parse(listx.SubItems[CurrentColumn].Text);
                     var b = int.Parse(listy.SubItems[CurrentColumn].Text);
                     i = a.CompareTo(b);
                     break;
