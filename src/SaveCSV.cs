@@ -35,13 +35,13 @@ namespace UserAssist
 
         private void Add(string[] data)
         {
-            string ch = "";
+            string separator = "";
             foreach (string s in data)
             {
                 // Every value is wrapped in double quotes and separated by commas, so a header
                 // ["A","B"] becomes "A","B".
-                sb.AppendFormat("{0}\"{1}\"", ch, s.Replace("\"", "\"\""));
-                ch = ",";
+                sb.AppendFormat("{0}\"{1}\"", separator, s.Replace("\"", "\"\""));
+                separator = ",";
             }
             // An empty array still ends the line, which leaves a blank row.
             sb.AppendLine();
